@@ -43,6 +43,9 @@ public class BackgroundController : MonoBehaviour {
     {
         // Throws if StartMovement was never called, since moveCoroutine is still null.
         StopCoroutine(moveCoroutine);
+        // The running move's OnComplete would start the next move, so it goes too.
+        planeTransform.DOKill();
+        moveCoroutineLock = false;
         planeTransform.DOMove(new Vector3(0, 0, 0), getRandomFloat(0.75f, 4.0f)).SetEase(Ease.InOutSine).OnComplete(() =>
         {
             particles.Pause();
@@ -65,8 +68,7 @@ public class BackgroundController : MonoBehaviour {
 
     IEnumerator randomMove()
     {
-        // Random.Next excludes its upper bound, so only 0, 90 and 180 are picked.
-        rot = rotationAngles[Utils.r.Next(0, 3)];
+        rot = rotationAngles[Utils.r.Next(0, rotationAngles.Length)];
         pos.x = getRandomFloat(-maxXrange, maxXrange);
         pos.y = getRandomFloat(-maxYrange, maxYrange);
         

@@ -170,7 +170,7 @@ public class CommonDialog : MonoBehaviour
                 middleLine.GetComponent<RectTransform>().localPosition = new Vector2(0, 40);
                 topLine.rectTransform.localPosition = new Vector2(0, -98);
 
-                headerText.color = Colors.getColor("#FFFFFFF");
+                headerText.color = Colors.getColor(Colors.WHITE);
                 headerText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("GAME_OVER");
                 topLine.text = SmartLocalization.LanguageManager.Instance.GetTextValue("TILES_SEC");
                 middleLine.text = "" + PlayerController.Data.levelScores[20].scoreCount;
@@ -207,7 +207,7 @@ public class CommonDialog : MonoBehaviour
 
                 header.sprite = blueTop;
 
-                headerText.color = Colors.getColor("#FFFFFFF");
+                headerText.color = Colors.getColor(Colors.WHITE);
                 headerText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("GAME_OVER");
 
                 dialogButton.image.sprite = orangeBtn;

@@ -502,7 +502,7 @@ public class GameController : MonoBehaviour
             StartCoroutine(MoveImageFromTo(ScreenController.WorldPointToCanvasPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition))));
         }        
 
-        if (tileRowID < currentSong.tileRows.Count)
+        if (tileRowID >= 0 && tileRowID < currentSong.tileRows.Count)
         {
             if (!cube.isKey && (currentSong.tileRows[tileRowID].type == TileRow.Type.HOLD || currentSong.tileRows[tileRowID].type == TileRow.Type.DOUBLE))
             {
