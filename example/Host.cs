@@ -112,7 +112,7 @@ public class Host
     static string Hex(Color c) => "#" + string.Concat(new[] { c.r, c.g, c.b }.Select(v => ((int)Math.Round(v * 255)).ToString("X2")));
 
     /// <summary>
-    /// Each active Text (path: text, and its colour when not white), each active Button, the star
+    /// Each active Text that is not faded out (path: text, and its colour when not white), each active Button, the star
     /// rows, each tile on screen with its pixel rectangle, and each playing AudioSource.
     /// </summary>
     public string Show()
@@ -122,7 +122,7 @@ public class Host
         foreach (GameObject o in live)
         {
             Text text = o.GetComponent<Text>();
-            if (text != null && text.enabled && OnScreen(text))
+            if (text != null && text.enabled && text.color.a > 0 && OnScreen(text))
                 s.AppendLine(PathOf(o) + ": " + text.text + (Hex(text.color) == "#FFFFFF" ? "" : "  " + Hex(text.color)));
             Button button = o.GetComponent<Button>();
             if (button != null && OnScreen(button))

@@ -154,7 +154,7 @@ public static class Scene
             top.newTexts[i] = Label(newNames[i], bar.transform, "", newX[i], -60);
             top.newTexts[i].gameObject.SetActive(false);
         }
-        Button levelButton = Press("LevelButton", bar.transform, "", null, -420);
+        Button levelButton = Press("LevelButton", bar.transform, "Progress", null, -420);
 
         // The progress dialog, over both screens.
         GameObject progressCanvas = Make("ProgressCanvas", null, 0, 0, 1080, 1920);

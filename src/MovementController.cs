@@ -932,7 +932,7 @@ public class MovementController : MonoBehaviour
                     //Generuj znovu
                     if (Cube.lastCreatedID < TOTAL_NUM_OF_TILES - 1)
                     {
-                        if (tileList[0].quad.subQuadDouble != null) { Destroy(tileList[0].quad.subQuadDouble.gameObject); }
+                        if (tileList[0].quad.subQuadDouble != null) { Destroy(tileList[0].quad.subQuadDouble.gameObject); tileList[0].quad.subQuadDouble = null; }
                         if (tileList[0].quad.startText != null) { tileList[0].quad.startText.enabled = false; }
                         tileList[0].quad.disableCircleSprite();
 
@@ -1034,7 +1034,7 @@ public class MovementController : MonoBehaviour
                                 }
 
 
-                                if (tileList[0].quad.subQuadDouble != null) { Destroy(tileList[0].quad.subQuadDouble.gameObject); }
+                                if (tileList[0].quad.subQuadDouble != null) { Destroy(tileList[0].quad.subQuadDouble.gameObject); tileList[0].quad.subQuadDouble = null; }
                                 if (tileList[0].quad.startText != null) { tileList[0].quad.startText.enabled = false; }
                                 tileList[0].quad.disableCircleSprite();
 

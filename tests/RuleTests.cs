@@ -196,6 +196,32 @@ public class RuleTests
     }
 
     [Fact]
+    public void EverySongPlaysThroughWithBothTilesOfItsDoubleRows()
+    {
+        for (int song = 0; song < 20; song++)
+        {
+            Player p = new Player();
+            PlayerController.Data.level = PlayerController.MAX_LEVEL;
+            PlayerController.Data.levelScores.ForEach(score => score.locked = false);
+            MenuController.Instance.reloadSongEntryStates();
+            Assert.True(p.Click(Player.Row(song) + "/Button"));
+            Assert.Null(p.Run("autoplay on"));
+            p.TapTile(Player.Tiles().First(c => c.ID == -1));
+            MovementController movement = GameController.Instance.movementController;
+            List<TileRow> rows = GameController.Instance.currentSong.tileRows;
+            for (int i = 0; i < 120 * 60 && movement.playing; i++)
+            {
+                Engine.Step();
+                Cube[] tiles = Player.Tiles();
+                Assert.DoesNotContain(tiles, c => c.ID >= 0 && c.ID < movement.TOTAL_NUM_OF_TILES && rows[c.IDtileRow].type == TileRow.Type.DOUBLE
+                    && tiles.Count(other => other.ID == c.ID) < 2);
+            }
+            Assert.False(movement.playing);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
     public void TheBackgroundTurnsToEachOfItsFourAngles()
     {
         Utils.r = new System.Random(7);
