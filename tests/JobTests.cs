@@ -96,17 +96,23 @@ public class JobTests
     }
 
     [Fact]
-    public void Song0PlaysItsHoldAndDoubleNotesThroughTheMelodyPlayer()
+    public void Song0HoldScoresWhileHeldAndPlaysThroughTheMelodyPlayer()
     {
         Player p = new Player();
         p.StartSong(0);
-        int melodyNotes = 0;
-        for (int i = 0; i < 600 && GameController.Instance.currentScore < 12; i++)
-        {
-            p.PlayThrough(0.02f);
-            if (MelodyPlays) melodyNotes++;
-        }
-        Assert.True(melodyNotes > 0);
+        Cube Hold() => Player.Tiles().FirstOrDefault(c => c.isHold && !c.wasClicked && Player.PixelOf(c).y < 1000);
+        p.PlayThrough(60, () => Hold() != null);
+        Cube hold = Hold();
+        float score = GameController.Instance.currentScore;
+        Vector3 at = Player.PixelOf(hold);
+        Input.SetFinger(new Vector2(at.x, at.y - 420));
+        Engine.Step();
+        Assert.True(MelodyPlays);
+        p.Wait(1.5f);
+        Input.SetFinger(null);
+        Engine.Step();
+        int length = GameController.Instance.currentSong.tileRows[hold.IDtileRow].length;
+        Assert.Equal(score + 1 + (length - 1) + 1, GameController.Instance.currentScore);
         Assert.False(GameAudio.isPlaying);
     }
 

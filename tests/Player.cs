@@ -39,10 +39,10 @@ public class Player : Host
         TapTile(Tiles().First(c => c.ID == -1));
     }
 
-    /// <summary>Taps each tile to play as it comes into the lower half; stops when the round ends.</summary>
-    public void PlayThrough(float maxSeconds = 120)
+    /// <summary>Taps each tile to play as it comes into the lower half; stops when the round ends or until holds.</summary>
+    public void PlayThrough(float maxSeconds = 120, Func<bool> until = null)
     {
-        for (int frame = 0; frame < maxSeconds * 60 && GameController.Instance.movementController.playing; frame++)
+        for (int frame = 0; frame < maxSeconds * 60 && GameController.Instance.movementController.playing && until?.Invoke() != true; frame++)
         {
             Cube next = Tiles().FirstOrDefault(c => c.ID >= 0 && !c.wasClicked && c.getRenderer().material.name != "TransparentMat"
                 && PixelOf(c).y < Screen.height / 2 && PixelOf(c).y > 0);
