@@ -34,9 +34,7 @@ public class JobTests
         Assert.Equal(L("CHALLENGE"), TextAt("MenuCanvas/ChallengeTab/ChallengeDialog/DialogButton/Text"));
         Assert.Equal("0", TextAt("MenuCanvas/ChallengeTab/ChallengeDialog/Middle/MiddleLine"));
         Assert.NotNull(Host.Find("MenuCanvas/SettingsTab/Content/SoundsButton"));
-        Vector3 planeAtStart = Host.Find("Background/Plane").transform.position;
-        p.Wait(5);
-        Assert.NotEqual(planeAtStart, Host.Find("Background/Plane").transform.position);
+        Assert.True(Player.BackgroundMoves(10));
     }
 
     [Fact]
@@ -322,13 +320,11 @@ public class JobTests
         Assert.Equal(0, Host.Find("Background").layer);
         Player host = new Player();
         Transform plane = Host.Find("Background/Plane").transform;
-        bool drifted = false;
-        for (int i = 0; i < 600; i++, Engine.Step()) drifted |= plane.position.x != 0 || plane.eulerAngles.z != 0;
-        Assert.True(drifted);
+        Assert.True(Player.BackgroundMoves(10));
         host.Click(Player.Row(0) + "/Button");
         host.Wait(4.1f);
         Assert.Equal(Vector3.zero, plane.position);
-        host.Wait(6);
+        Assert.False(Player.BackgroundMoves(6));
         Assert.Equal(Vector3.zero, plane.position);
     }
 

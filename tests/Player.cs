@@ -32,6 +32,17 @@ public class Player : Host
         Hold(p.x, p.y, seconds);
     }
 
+    /// <summary>Whether the background plane moves or turns within that time.</summary>
+    public static bool BackgroundMoves(float seconds)
+    {
+        Transform plane = Find("Background/Plane").transform;
+        Vector3 position = plane.position;
+        Quaternion rotation = plane.rotation;
+        for (int frame = 0; frame < seconds * 60; frame++, Engine.Step())
+            if (plane.position.x != position.x || plane.position.y != position.y || plane.rotation.z != rotation.z) return true;
+        return false;
+    }
+
     /// <summary>Opens the song and taps its start tile.</summary>
     public void StartSong(int song)
     {
