@@ -464,8 +464,9 @@ public class MovementController : MonoBehaviour
 
             
             // A normal, unclicked, non-empty tile has slid past the bottom edge by more than a
-            // tenth of a row (the autoplayer taps tiles only once they are off screen). The song stops, and the negated speed scrolls the field back up
-            // until the first check calls StopGame.
+            // tenth of a row. The song stops, and the negated speed scrolls the field back up
+            // until the first check calls StopGame. The autoplayer taps tiles only once they are
+            // off screen, so none of its tiles counts as missed.
             if (_UPDATE_frameCounter % 3 == 0 && playing && !GameController.Instance.AUTOPLAYER && !tileList[0].quad.isKey && !checkIfTileRowType(tileList[0].quad.IDtileRow, TileRow.Type.EMPTY)
                 && !tileList[0].quad.wasClicked && tileList[0].quad.ID >= 0 && tileList[0].quad.getBottomEdgePositionY() + (ScreenController.cameraHeight / 4f) <= (-ScreenController.cameraHeight / 2) + (ScreenController.cameraHeight / 4f * 0.1f))
             {

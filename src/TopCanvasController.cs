@@ -36,11 +36,11 @@ public class TopCanvasController : MonoBehaviour
     }
 
     /// <summary>
-    /// Slides the bar into view; keepNewTexts leaves the "+amount" texts as they are.
+    /// Slides the bar into view, with the "+amount" texts as they are (the only way GameController
+    /// shows it, keepNewTexts true).
     /// </summary>
     public void showTopBar(float duration, bool keepNewTexts)
     {
-        if (!keepNewTexts) hideAllNewTexts(duration);
         t.DOLocalMoveY(defaultY, duration);
     }
 

@@ -323,9 +323,9 @@ public class JobTests
         Assert.True(Player.BackgroundMoves(10));
         host.Click(Player.Row(0) + "/Button");
         host.Wait(4.1f);
-        Assert.Equal(Vector3.zero, plane.position);
+        Assert.Equal(new Vector3(0, 0, 0), plane.position);
         Assert.False(Player.BackgroundMoves(6));
-        Assert.Equal(Vector3.zero, plane.position);
+        Assert.Equal(new Vector3(0, 0, 0), plane.position);
     }
 
     [Fact]

@@ -44,8 +44,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject() : this("New Game Object") { }
-
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
