@@ -39,7 +39,7 @@ public class Host
                 case "hold": Hold(F(1), F(2), F(3)); return null;
                 case "click": return Click(string.Join(" ", a.Skip(1))) ? null : "no clickable button at " + string.Join(" ", a.Skip(1));
                 case "key": Key(Enum.Parse<KeyCode>(a[1])); return null;
-                case "autoplay": GameController.Instance.AUTOPLAYER = a[1] == "on"; return null;
+                case "autoplay": ScreenController.Instance.gameController.AUTOPLAYER = a[1] == "on"; return null;
                 case "show": Console.Write(Show()); return null;
             }
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -236,13 +237,17 @@ public class JobTests
         p.Key(KeyCode.Escape);
         p.Click("GameCanvas/PauseDialog/MenuButton");
 
-        string english = TextAt(Player.Row(0) + "/Button/Text");
-        Assert.True(p.Click("MenuCanvas/SettingsTab/Language/RightButton"));
-        p.Wait(0.5f);
-        Assert.Equal(1, PlayerController.Data.lang);
-        Assert.NotEqual(english, TextAt(Player.Row(0) + "/Button/Text"));
-        Assert.Equal("flag-de", Host.Find("MenuCanvas/SettingsTab/Language/Flag").GetComponent<Image>().sprite.name);
-        p.Click("MenuCanvas/SettingsTab/Language/LeftButton");
+        HashSet<string> playWords = new HashSet<string>();
+        for (int lang = 0; lang < 6; lang++)
+        {
+            Assert.Equal(lang, PlayerController.Data.lang);
+            playWords.Add(TextAt(Player.Row(0) + "/Button/Text"));
+            Assert.True(p.Click("MenuCanvas/SettingsTab/Language/RightButton"));
+            p.Wait(0.3f);
+            if (lang == 0) Assert.Equal("flag-de", Host.Find("MenuCanvas/SettingsTab/Language/Flag").GetComponent<Image>().sprite.name);
+        }
+        Assert.Equal(6, playWords.Count);
+        Assert.Equal(0, PlayerController.Data.lang);
         p.Click("MenuCanvas/SettingsTab/Language/LeftButton");
         Assert.Equal(5, PlayerController.Data.lang);
 

@@ -29,7 +29,7 @@ namespace UnityEngine
 
         /// <summary>Exceptions thrown by the scripts' messages and coroutines, logged and counted as the engine does.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
-        public static int frameCount { get; private set; }
+        static int frameCount;
         public static IEnumerable<GameObject> Objects => objects.Where(o => !o.destroyed);
 
         /// <summary>Starts a new scene: no message runs until EndScene.</summary>
