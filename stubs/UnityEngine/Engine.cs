@@ -78,11 +78,12 @@ namespace UnityEngine
             pastEndOfFrame = true;
             foreach (Object o in toDestroy.ToList()) DestroyNow(o);
             toDestroy.Clear();
+            behaviours.RemoveAll(b => b.destroyed);
             inFrame = false;
         }
 
         static List<MonoBehaviour> Running() =>
-            behaviours.Where(b => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy).ToList();
+            behaviours.Where(b => b.enabled && b.gameObject.activeInHierarchy).ToList();
 
         internal static Component Attach(GameObject go, Component c)
         {
@@ -135,10 +136,15 @@ namespace UnityEngine
         internal static void ActiveChanged(GameObject go, bool wasActive)
         {
             if (building || go.activeInHierarchy == wasActive) return;
-            bool nowActive = go.activeInHierarchy;
+            SendTree(go, go.activeInHierarchy);
+        }
+
+        /// <summary>A first Awake and OnEnable, or OnDisable, for every behaviour of the active tree.</summary>
+        static void SendTree(GameObject go, bool active)
+        {
             foreach (GameObject o in Tree(go).ToList())
                 foreach (MonoBehaviour b in o.components.OfType<MonoBehaviour>().ToList())
-                    if (nowActive) Wake(b); else Sleep(b);
+                    if (active) Wake(b); else Sleep(b);
         }
 
         /// <summary>The object and its descendants whose own active flags chain up to it.</summary>
@@ -152,9 +158,7 @@ namespace UnityEngine
 
         internal static void WakeClone(GameObject root)
         {
-            if (!root.activeInHierarchy) return;
-            foreach (GameObject o in Tree(root).ToList())
-                foreach (MonoBehaviour b in o.components.OfType<MonoBehaviour>().ToList()) Wake(b);
+            if (root.activeInHierarchy) SendTree(root, true);
         }
 
         internal static void Destroy(Object obj)
@@ -166,9 +170,7 @@ namespace UnityEngine
         {
             if (obj == null) return;
             GameObject go = obj as GameObject ?? ((Component)obj).gameObject;
-            if (go.activeInHierarchy)
-                foreach (GameObject o in Tree(go).ToList())
-                    foreach (MonoBehaviour b in o.components.OfType<MonoBehaviour>()) Sleep(b);
+            if (go.activeInHierarchy) SendTree(go, false);
             go.transform.SetParentOnly(null);
             MarkDestroyed(go);
         }
