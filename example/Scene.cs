@@ -159,7 +159,7 @@ public static class Scene
         // The progress dialog, over both screens.
         GameObject progressCanvas = Make("ProgressCanvas", null, 0, 0, 1080, 1920);
         progressCanvas.AddComponent<Canvas>();
-        RectTransform progressDim = Rect("Dim", progressCanvas.transform, 0, 0, 1080, 1920);
+        RectTransform progressDim = Make("Dim", progressCanvas.transform, 0, 0, 1080, 1920, false).GetComponent<RectTransform>();
         GameObject progressGo = Make("ProgressDialog", progressCanvas.transform, 0, 0, 980, 760);
         ProgressDialog progress = progressGo.AddComponent<ProgressDialog>();
         progress.dim = progressDim;

@@ -88,11 +88,13 @@ namespace UnityEngine
         public float volume = 1;
         public bool loop;
         public bool isPlaying { get; private set; }
+        bool paused;
 
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
-        public void UnPause() => isPlaying = clip != null;
+        public void Play() { isPlaying = true; paused = false; }
+        public void Stop() => isPlaying = paused = false;
+        public void Pause() { paused |= isPlaying; isPlaying = false; }
+        /// <summary>Resumes only what Pause paused.</summary>
+        public void UnPause() { isPlaying |= paused; paused = false; }
     }
 
     /// <summary>An orthographic camera looking along +z.</summary>
