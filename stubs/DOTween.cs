@@ -168,7 +168,6 @@ namespace DG.Tweening
         public static int DOKill(this Component target, bool complete = false) => DOTween.tweens.RemoveAll(t => t.target == target);
 
         public static int DORewind(this Component target, bool includeDelay = true) => DOTween.Rewind(target);
-        public static int DORewind(this Material target, bool includeDelay = true) => DOTween.Rewind(target);
     }
 }
 

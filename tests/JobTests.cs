@@ -215,7 +215,7 @@ public class JobTests
         Assert.Equal(20, GameController.Instance.currentSong.ID);
         p.TapTile(Player.Tiles().First(c => c.ID == -1));
         p.PlayThrough(20);
-        Assert.True(MovementController.speed > 4.6f || GameController.Instance.currentScore > 4.6f);
+        Assert.True(GameController.Instance.currentScore > 4.5f);
         float score = GameController.Instance.currentScore;
         p.Wait(10);
         Assert.Equal(score, PlayerController.Data.levelScores[20].scoreCount);

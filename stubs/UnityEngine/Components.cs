@@ -58,10 +58,7 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    public class Collider : Component
-    {
-        public bool enabled = true;
-    }
+    public class Collider : Component { }
 
     /// <summary>A unit box around the object's origin, scaled and placed by its transform.</summary>
     public class BoxCollider : Collider { }
@@ -76,9 +73,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Pause() => isPlaying = false;
+        public void Play() { }
+        public void Pause() { }
     }
 
     public class AudioSource : Behaviour

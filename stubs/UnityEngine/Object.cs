@@ -9,10 +9,9 @@ namespace UnityEngine
 {
     public class Object
     {
-        string objectName;
         internal bool destroyed;
 
-        public virtual string name { get => objectName; set => objectName = value; }
+        public string name { get; set; }
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
@@ -71,7 +70,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
@@ -97,15 +95,9 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
-    }
+    public class ScriptableObject : Object { }
 
-    public class UnityException : Exception
-    {
-        public UnityException(string message) : base(message) { }
-    }
+    public class UnityException : Exception { }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }

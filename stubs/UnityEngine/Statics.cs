@@ -123,7 +123,7 @@ namespace UnityEngine
             foreach (GameObject o in Engine.Objects.ToList())
             {
                 BoxCollider box = o.GetComponent<BoxCollider>();
-                if (box == null || !box.enabled || !o.activeInHierarchy) continue;
+                if (box == null || !o.activeInHierarchy) continue;
                 Vector3 from = o.transform.InverseTransformPoint(ray.origin);
                 Vector3 dir = o.transform.InverseTransformPoint(ray.origin + ray.direction) - from;
                 if (Slab(from, dir, out float distance) && distance < nearest)
