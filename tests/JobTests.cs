@@ -299,7 +299,7 @@ public class JobTests
         Assert.Equal(7, PlayerController.Data.keys);
         Assert.Equal(33, PlayerController.Data.levelScores[4].scoreCount);
         Assert.Equal("7", TextAt("TopCanvas/TopBar/Keys"));
-        Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("PLAY"), TextAt(Player.Row(0) + "/Button/Text"));
+        Assert.Equal(L("PLAY"), TextAt(Player.Row(0) + "/Button/Text"));
         Assert.NotEqual("Play", TextAt(Player.Row(0) + "/Button/Text"));
     }
 

@@ -87,6 +87,9 @@ public class RuleTests
         Assert.Equal(new[] { 0, 0, 0, 2, 3 }, new[] { 0, 2, 3, 5, 6 }.Select(player.GetCrownsOnlyFromStarCount));
     }
 
+    /// <summary>The scores that rating 0..6 starts at.</summary>
+    static int[] Thresholds(Song song) => new[] { 0, song.Star1, song.Star2, song.Star3, song.CrownA, song.CrownB, song.CrownC };
+
     /// <summary>Ends a round of song 1 at the given rating, after a best of previousStars.</summary>
     static void EndRoundAt(int stars, int previousStars)
     {
@@ -94,7 +97,7 @@ public class RuleTests
         p.StartSong(1);
         Song song = GameController.Instance.currentSong;
         PlayerController.Data.levelScores[1].starCount = previousStars;
-        int[] thresholds = { 0, song.Star1, song.Star2, song.Star3, song.CrownA, song.CrownB, song.CrownC };
+        int[] thresholds = Thresholds(song);
         GameController.Instance.currentScore = thresholds[stars];
         GameController.Instance.showTopBarAfterScoreAdd();
     }
@@ -169,7 +172,7 @@ public class RuleTests
         foreach (Song song in songs)
         {
             Assert.Equal(songs.IndexOf(song), song.ID);
-            int[] thresholds = { 0, song.Star1, song.Star2, song.Star3, song.CrownA, song.CrownB, song.CrownC };
+            int[] thresholds = Thresholds(song);
             float[] speeds = { 0, song.Speed0, song.Speed1, song.Speed2, song.Speed3, song.SpeedA, song.SpeedB, song.SpeedC };
             for (int i = 1; i < thresholds.Length; i++) Assert.True(thresholds[i] > thresholds[i - 1], song.title);
             for (int i = 1; i < speeds.Length; i++) Assert.True(speeds[i] >= speeds[i - 1] && speeds[1] > 0, song.title);
