@@ -189,8 +189,7 @@ public class Note
     }
 
     /// <summary>
-    /// Only a few sharps exist above E5, and any unlisted value falls back to "C4", so int to
-    /// string does not round-trip there.
+    /// Covers C2 to H5; any value outside falls back to "C4".
     /// </summary>
     public static string convertIntToNote(int note)
     {
@@ -252,9 +251,12 @@ public class Note
             case 16: return "E5";
 
             case 17: return "F5";
+            case 18: return "F#5";
             case 19: return "G5";
+            case 20: return "G#5";
 
             case 21: return "A5";
+            case 22: return "A#5";
             case 23: return "H5";
 
             default: return "C4";

@@ -88,40 +88,41 @@ public class Song
         else
         if (score < Star1)
         {
-            // When the next speed is not higher, the speed jumps to it; otherwise it scales with
-            // score, e.g. Speed0 2, Speed1 4, Star1 100 at score 50 gives 1.
-            return Speed1 - Speed0 <= 0 ? Speed1 : ((Speed1 - Speed0) / Star1) * score;
+            // When the next speed is not higher, the speed jumps to it; otherwise it rises from the
+            // band's speed to the next across the band, e.g. Speed0 2, Speed1 4, Star1 100 at
+            // score 50 gives 3.
+            return Speed1 - Speed0 <= 0 ? Speed1 : Speed0 + ((Speed1 - Speed0) / Star1) * score;
         }
         else
         if (score < Star2)
         {
-            return Speed2 - Speed1 <= 0 ? Speed2 : ((Speed2 - Speed1) / Star2) * score;
+            return Speed2 - Speed1 <= 0 ? Speed2 : Speed1 + ((Speed2 - Speed1) / (Star2 - Star1)) * (score - Star1);
         }
         else
         if (score < Star3)
         {
-            return Speed3 - Speed2 <= 0 ? Speed3 : ((Speed3 - Speed2) / Star3) * score;
+            return Speed3 - Speed2 <= 0 ? Speed3 : Speed2 + ((Speed3 - Speed2) / (Star3 - Star2)) * (score - Star2);
         }
         else
         if (score < CrownA)
         {
-            return SpeedA - Speed3 <= 0 ? SpeedA : ((SpeedA - Speed3) / CrownA) * score;
+            return SpeedA - Speed3 <= 0 ? SpeedA : Speed3 + ((SpeedA - Speed3) / (CrownA - Star3)) * (score - Star3);
         }
         else
         if (score < CrownB)
         {
-            return SpeedB - SpeedA <= 0 ? SpeedB : ((SpeedB - SpeedA) / CrownB) * score;
+            return SpeedB - SpeedA <= 0 ? SpeedB : SpeedA + ((SpeedB - SpeedA) / (CrownB - CrownA)) * (score - CrownA);
         }
         else
         if (score < CrownC)
         {
-            return SpeedC - SpeedB <= 0 ? SpeedC : ((SpeedC - SpeedB) / CrownC) * score;
+            return SpeedC - SpeedB <= 0 ? SpeedC : SpeedB + ((SpeedC - SpeedB) / (CrownC - CrownB)) * (score - CrownB);
         }
         else
         if (score >= CrownC)
         {
-            // Past CrownC there is no cap; speed keeps growing with score.
-            return ((SpeedC - SpeedB) / CrownC) * score;
+            // Past CrownC there is no cap; speed keeps growing with score as in the last band.
+            return SpeedC - SpeedB <= 0 ? SpeedC : SpeedC + ((SpeedC - SpeedB) / (CrownC - CrownB)) * (score - CrownC);
         }
 
         return Speed0;
@@ -172,7 +173,7 @@ public class Song
         else
         if (score >= CrownC)
         {
-            return ((SpeedC - SpeedB) / CrownC);
+            return SpeedC - SpeedB <= 0 ? 0 : ((SpeedC - SpeedB) / CrownC);
         }
 
         return Speed0;

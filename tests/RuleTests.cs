@@ -21,9 +21,8 @@ public class RuleTests
         Note rest = new Note();
         Assert.Equal(-1, rest.noteIntValue);
         Assert.Equal(0, rest.getNoteOctave());
-        for (int value = -24; value <= 16; value++)
+        for (int value = -24; value <= 23; value++)
             Assert.Equal(value, new Note(Note.convertIntToNote(value), Note.Duration.FULL).noteIntValue);
-        Assert.Equal("C4", Note.convertIntToNote(18));
 
         Assert.Equal(0.6f, new Note("C4", Note.Duration.QUARTER).getNoteDuration(2.4f), 4);
         Assert.Equal(0.15f, new Note("C4", Note.Duration.SIXTEENTH).getNoteDuration(2.4f), 4);
@@ -61,7 +60,12 @@ public class RuleTests
         Assert.Equal(1f / 300, song.getRealSpeed2(250), 5);
         Assert.Equal(2f / 600, song.getRealSpeed2(550), 5);
         Assert.Equal(2f / 600, song.getRealSpeed2(5000), 5);
-        Assert.Equal(1, song.getRealSpeed(50), 5);
+        Assert.Equal(3, song.getRealSpeed(50), 5);
+        Assert.Equal(4.5f, song.getRealSpeed(250), 5);
+        Assert.Equal(11, song.getRealSpeed(700), 5);
+        song.SpeedC = 6;
+        Assert.Equal(6, song.getRealSpeed(700));
+        Assert.Equal(0, song.getRealSpeed2(700));
         Assert.Equal(2, song.getSongPitchFromSpeed(4), 5);
         Assert.Equal(1, song.getSongPitchFromSpeed(1.5f));
     }
