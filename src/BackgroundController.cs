@@ -46,7 +46,7 @@ public class BackgroundController : MonoBehaviour {
         // The running move's OnComplete would start the next move, so it goes too.
         planeTransform.DOKill();
         moveCoroutineLock = false;
-        planeTransform.DOMove(new Vector3(0, 0, 0), getRandomFloat(0.75f, 4.0f)).SetEase(Ease.InOutSine).OnComplete(() =>
+        planeTransform.DOMove(new Vector3(0, 0, STATIC_Z), getRandomFloat(0.75f, 4.0f)).SetEase(Ease.InOutSine).OnComplete(() =>
         {
             particles.Pause();
         });

@@ -21,6 +21,7 @@ public class ButtonMelodyPlayer : MonoBehaviour
     public void setMenuSong(Song song)
     {
         currentSong = song;
+        currentTile = 0;
 
         // Seconds for a whole note, so the reference note always lasts 0.6 s (QUARTER: 2.4 / 4).
         // Any other value keeps the previous duration.

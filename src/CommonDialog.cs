@@ -44,6 +44,7 @@ public class CommonDialog : MonoBehaviour
     public RectTransform middleContentRect;
 
     RectTransform topContentRect;
+    Vector3 topLinePosition, middleLinePosition;
 
     [Range(0, 3)]
     public int starCount;
@@ -55,6 +56,8 @@ public class CommonDialog : MonoBehaviour
         // another object's Start before this Start runs.
         t = GetComponent<RectTransform>();
         topContentRect = header.GetComponent<RectTransform>();
+        topLinePosition = topLine.rectTransform.localPosition;
+        middleLinePosition = middleLine.rectTransform.localPosition;
 
         starGraphicSetter = GetComponent<StarCrownGraphicsSetter>();
         // init runs before any Activate or Deactivate call in setDialogType.
@@ -69,8 +72,8 @@ public class CommonDialog : MonoBehaviour
 
     void Start()
     {
-        // Every dialog opens in the challenge layout until a caller switches it.
-        setDialogType(DialogType.CHALLENGE);
+        // Every dialog opens in the challenge layout unless a caller already chose another type.
+        setDialogType(dialogType);
     }
 
     /// <summary>
@@ -111,10 +114,12 @@ public class CommonDialog : MonoBehaviour
     {
         dialogType = type;
 
-        // These default button positions are set first, and each case below overrides whatever it
-        // needs.
+        // These default button and line positions are set first, and each case below overrides
+        // whatever it needs.
         dialogButton.GetComponent<RectTransform>().localPosition = new Vector3(0, -434, 0);
         exitButton.GetComponent<RectTransform>().localPosition = new Vector3(0, -484, 0);
+        topLine.rectTransform.localPosition = topLinePosition;
+        middleLine.rectTransform.localPosition = middleLinePosition;
 
         // Each call resets the sorting layer to "Dialog", undoing the "Dim" layer set while the
         // progress dialog is open.
@@ -165,8 +170,8 @@ public class CommonDialog : MonoBehaviour
                 dialogButton.GetComponent<RectTransform>().localPosition = new Vector3(0, -260, 0);
                 exitButton.GetComponent<RectTransform>().localPosition = new Vector3(0, -433, 0);
 
-                // In this layout the middle and top lines are moved down; other cases do not
-                // restore these positions.
+                // In this layout the middle and top lines are moved down; the next type starts
+                // from their first positions again.
                 middleLine.GetComponent<RectTransform>().localPosition = new Vector2(0, 40);
                 topLine.rectTransform.localPosition = new Vector2(0, -98);
 

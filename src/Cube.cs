@@ -202,10 +202,8 @@ public class Cube : BlankCube
 
     public void disableCircleSprite()
     {
-        
-        // Sprites stay active here; only their parent changes back to root.
-        circleSprite.gameObject.SetActive(true);
-        gradientSprite.gameObject.SetActive(true);
+        circleSprite.gameObject.SetActive(false);
+        gradientSprite.gameObject.SetActive(false);
         unlockFromQuad();
     }
 

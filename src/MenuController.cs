@@ -319,7 +319,7 @@ public class MenuController : MonoBehaviour
         // The challenge dialog is pushed to the "Dim" layer so that the progress dialog draws
         // above it.
         challengeCommonDialog.GetComponent<Canvas>().sortingLayerName = "Dim";
-        challengeCommonDialog.GetComponent<Canvas>().sortingLayerID = -1;
+        challengeCommonDialog.GetComponent<Canvas>().sortingOrder = -1;
         ScreenController.MenuPlayer.playSingleTileMenu();
         progressDialog.show();
     }
@@ -330,7 +330,7 @@ public class MenuController : MonoBehaviour
     public void hideProgressDialog()
     {
         challengeCommonDialog.GetComponent<Canvas>().sortingLayerName = "Dialog";
-        challengeCommonDialog.GetComponent<Canvas>().sortingLayerID = 0;
+        challengeCommonDialog.GetComponent<Canvas>().sortingOrder = 0;
         progressDialog.hide();
     }
 }

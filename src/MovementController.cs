@@ -27,7 +27,8 @@ public class MovementController : MonoBehaviour
     List<Tile> tileList = new List<Tile>();
     List<Tile> keysGoldTileList = new List<Tile>();
     BlankCube missTapCube;
-    int MAX_NUM_OF_GENERATED_TILES = 8;
+    const int DEFAULT_NUM_OF_GENERATED_TILES = 8;
+    int MAX_NUM_OF_GENERATED_TILES = DEFAULT_NUM_OF_GENERATED_TILES;
     int idCurrentTilerow = -2;
     Material blackCubeMaterial;
     Material transparentMaterial;
@@ -40,6 +41,7 @@ public class MovementController : MonoBehaviour
     private float startTime;
     int moveOnTopCheckID;
     Coroutine touchHandleCoroutine;
+    Coroutine moveItemOnTopCoroutine;
     public int EMPTY_TILES_BEFORE_KEYS = 4;
     public int KEY_TILES_COUNT = 50;
     public int KEY_TILES_COUNT_FINAL = 10;
@@ -171,6 +173,7 @@ public class MovementController : MonoBehaviour
         TOTAL_NUM_OF_TILES = GameController.Instance.getCurrentSong().numberOfTiles;
 
         // Short songs never create more pooled rows than they have tiles.
+        MAX_NUM_OF_GENERATED_TILES = DEFAULT_NUM_OF_GENERATED_TILES;
         if (MAX_NUM_OF_GENERATED_TILES > TOTAL_NUM_OF_TILES)
         {
             MAX_NUM_OF_GENERATED_TILES = TOTAL_NUM_OF_TILES;
@@ -244,7 +247,12 @@ public class MovementController : MonoBehaviour
     public void startPlaying()
     {
         startTime = Time.time;
-        StartCoroutine(moveItemOnTop());
+        // The previous round's loop may still run, so only one loop ever recycles the rows.
+        if (moveItemOnTopCoroutine != null)
+        {
+            StopCoroutine(moveItemOnTopCoroutine);
+        }
+        moveItemOnTopCoroutine = StartCoroutine(moveItemOnTop());
 
         infoText.DOFade(0, 0.5f);
         infoText.transform.GetChild(0).GetComponent<Text>().DOFade(0, 0.5f);
@@ -714,12 +722,12 @@ public class MovementController : MonoBehaviour
                             {
                                 Cube tempCube = getCubeFromTouch(Input.touches[i]);
 
-                                // hitTile is the tile from the last hit seen by this coroutine,
-                                // and it may belong to another finger.
-                                if (hitTile != null)
+                                // The tile this finger holds; the last hit (hitTile) may belong
+                                // to another finger.
+                                if (tempCube != null)
                                 {
-                                    hitTile.OnPointerPressed();
-                                    hitTile.OnPointerReleased();
+                                    tempCube.OnPointerPressed();
+                                    tempCube.OnPointerReleased();
                                 }
 
                                 if (tempCube != null)
@@ -857,7 +865,7 @@ public class MovementController : MonoBehaviour
         {
             // Only the middle of a row counts. The top 10% and the bottom 15% of a row height are
             // left out, so taps near the edges are forgiven.
-            if (xy <= tileList[i].quad.getTopEdgePositionY() * 0.9f && xy >= tileList[i].quad.getBottomEdgePositionY() + (ScreenController.cameraHeight / 4f) * 0.15f)
+            if (xy <= tileList[i].quad.getTopEdgePositionY() - (ScreenController.cameraHeight / 4f) * 0.1f && xy >= tileList[i].quad.getBottomEdgePositionY() + (ScreenController.cameraHeight / 4f) * 0.15f)
             {
                 playing = false;
                 GameController.Instance.stopSong();
@@ -1173,9 +1181,9 @@ public class MovementController : MonoBehaviour
         }
         else
         {
-            // The last pattern row (Count - 1) and every ID past it are treated as generated
-            // filler, counted as EMPTY or KEY. The miss check uses this to exempt them.
-            if (GameController.Instance.getCurrentSong().tileRows.Count - 1 > tileRowId)
+            // Every ID past the last pattern row is generated filler, counted as EMPTY or KEY. The
+            // miss check uses this to exempt them.
+            if (GameController.Instance.getCurrentSong().tileRows.Count > tileRowId)
             {
                 return GameController.Instance.getCurrentSong().tileRows[tileRowId].type == type;
             }

@@ -113,6 +113,7 @@ public class JobTests
         int length = GameController.Instance.currentSong.tileRows[hold.IDtileRow].length;
         Assert.Equal(score + 1 + (length - 1) + 1, GameController.Instance.currentScore);
         Assert.False(GameAudio.isPlaying);
+        Assert.DoesNotContain(Player.Tiles(), c => !c.isHold && c.circleSprite.gameObject.activeSelf);
     }
 
     [Fact]
@@ -121,6 +122,16 @@ public class JobTests
         Player p = new Player();
         p.StartSong(1);
         p.PlayThrough(2);
+        // A tap just above a row's top edge low on the screen falls in the forgiven foot of the row above.
+        float row = ScreenController.cameraHeight / 4;
+        bool Low(Cube c) => c.getTopEdgePositionY() < -row && c.getTopEdgePositionY() > -1.9f * row;
+        p.PlayThrough(5, () => Player.Tiles().Any(Low));
+        float y = Player.Tiles().First(Low).getTopEdgePositionY() + 0.05f * row;
+        float x = new[] { -1.5f, -0.5f, 0.5f, 1.5f }.Select(column => column * ScreenController.cameraWidth / 4).First(cx => !Player.Tiles()
+            .Any(c => System.Math.Abs(c.t.position.x - cx) < c.t.localScale.x / 2 && System.Math.Abs(c.t.position.y - y) < c.t.localScale.y / 2));
+        Vector3 edge = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
+        p.Hold(edge.x, edge.y, 0);
+        Assert.True(GameController.Instance.movementController.playing);
         Cube next = Player.Tiles().First(c => c.ID >= 0 && !c.wasClicked);
         Vector3 at = Player.PixelOf(next);
         p.Hold((at.x + Screen.width / 2) % Screen.width, at.y, 0);
@@ -213,6 +224,7 @@ public class JobTests
         p.Wait(1);
         Assert.True(p.Click("MenuCanvas/ChallengeTab/ChallengeDialog/DialogButton"));
         Assert.Equal(20, GameController.Instance.currentSong.ID);
+        Vector3 topLineAt = Host.Find(DIALOG + "/Middle/TopLine").transform.localPosition;
         p.TapTile(Player.Tiles().First(c => c.ID == -1));
         p.PlayThrough(20);
         Assert.True(GameController.Instance.currentScore > 4.5f);
@@ -222,6 +234,8 @@ public class JobTests
         Assert.Contains(DIALOG + "/Middle/MiddleLine: " + score, p.Show());
         Assert.Equal(L("GAME_OVER"), TextAt(DIALOG + "/Header/HeaderText"));
         Assert.Equal(Colors.getColor(Colors.WHITE), Host.Find(DIALOG + "/Header/HeaderText").GetComponent<Text>().color);
+        GameController.Instance.showWinDialog();
+        Assert.Equal(topLineAt, Host.Find(DIALOG + "/Middle/TopLine").transform.localPosition);
     }
 
     [Fact]
@@ -328,9 +342,9 @@ public class JobTests
         Assert.True(Player.BackgroundMoves(10));
         host.Click(Player.Row(0) + "/Button");
         host.Wait(4.1f);
-        Assert.Equal(new Vector3(0, 0, 0), plane.position);
+        Assert.Equal(new Vector3(0, 0, 11), plane.position);
         Assert.False(Player.BackgroundMoves(6));
-        Assert.Equal(new Vector3(0, 0, 0), plane.position);
+        Assert.Equal(new Vector3(0, 0, 11), plane.position);
     }
 
     [Fact]
