@@ -9,6 +9,6 @@ public class AutoResizerAtStart : MonoBehaviour
         r = GetComponent<RectTransform>();
         // Width becomes the screen's height-to-width ratio times 1080; on a 1920x1080 portrait
         // screen that gives 1920.
-        r.sizeDelta = new Vector2(((float)Screen.height / (float)Screen.width) * 1080, r.sizeDelta.y);
+        r.sizeDelta = new Vector2(((float)Screen.height / Screen.width) * 1080, r.sizeDelta.y);
     }
 }

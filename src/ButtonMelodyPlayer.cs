@@ -50,7 +50,7 @@ public class ButtonMelodyPlayer : MonoBehaviour
         if (!PlayerController.Data.sounds) { return; }
         if (currentSong == null) { return; }
 
-        StartCoroutine(playerTest2(currentTile));
+        StartCoroutine(playTileRow(currentTile));
 
         // Wraps after the last row: with 5 rows, index 4 is played and the next call starts at 0.
         if (currentTile > (currentSong.tileRows.Count - 2))
@@ -69,7 +69,7 @@ public class ButtonMelodyPlayer : MonoBehaviour
         if (currentSong == null) { return; }
 
 
-        StartCoroutine(playerTest2(currentTileGame));
+        StartCoroutine(playTileRow(currentTileGame));
 
         if (currentTileGame > (currentSong.tileRows.Count - 2))
         {
@@ -87,10 +87,10 @@ public class ButtonMelodyPlayer : MonoBehaviour
         if (currentSong == null) { return; }
 
 
-        StartCoroutine(playerTest2(tileRowID));
+        StartCoroutine(playTileRow(tileRowID));
     }
 
-    IEnumerator playerTest2(int tileID)
+    IEnumerator playTileRow(int tileID)
     {
         List<NoteGroup> noteGroupList = currentSong.tileRows[tileID].noteGroupList;
 

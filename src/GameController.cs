@@ -170,13 +170,13 @@ public class GameController : MonoBehaviour
 
             // Each point raises the speed by an amount that depends on the new score, and the
             // pitch follows the speed so the music keeps pace with the tiles.
-            MovementController.speed += getCurrentSong().getRealSpeed2((int)currentScore);
+            MovementController.speed += getCurrentSong().getSpeedIncrement((int)currentScore);
             audioSource.pitch = getCurrentSong().getSongPitchFromSpeed(MovementController.speed);
             // With the autoplayer the same increment is applied a second time, so speed and pitch
             // rise twice as fast per point.
             if (AUTOPLAYER)
             {
-                MovementController.speed += getCurrentSong().getRealSpeed2((int)currentScore);
+                MovementController.speed += getCurrentSong().getSpeedIncrement((int)currentScore);
                 audioSource.pitch = getCurrentSong().getSongPitchFromSpeed(MovementController.speed);
             }
 
@@ -200,7 +200,7 @@ public class GameController : MonoBehaviour
     }
 
     // hides the Canvas with song info and score
-    public void showTopBar()
+    public void hideTopBar()
     {
         ScreenController.Instance.topCanvasController.hideTopBar(0.1f);
         ScreenController.Instance.topCanvasController.reloadScoreData();
@@ -608,7 +608,7 @@ public class GameController : MonoBehaviour
         Vector2 middle = new Vector2(-2.8f, 730.3f);
         Vector2 to = new Vector2(325f, 870f);
         
-        Image tmpImage = Instantiate(keyOnlyImage, gameCanvas.transform) as Image;
+        Image tmpImage = Instantiate(keyOnlyImage, gameCanvas.transform);
         tmpImage.GetComponent<Canvas>().sortingLayerName = "Dim";
         tmpImage.GetComponent<Canvas>().overrideSorting = true;
         tmpImage.GetComponent<Canvas>().sortingOrder = 5;

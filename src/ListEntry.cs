@@ -41,16 +41,16 @@ public class ListEntry : MonoBehaviour
     /// <summary>
     /// Sets the state of list entry
     /// </summary>
-    /// <param name="isLocked"></param>
-    public void setEntryState(EntryState isLocked)
+    /// <param name="state"></param>
+    public void setEntryState(EntryState state)
     {
 		// The state is stored before the visuals change, because OnPlayClick branches on
 		// lockState.
-		lockState = isLocked;
-        if (isLocked == EntryState.LOCKED)
+		lockState = state;
+        if (state == EntryState.LOCKED)
         {
-            title.color = Colors.getColor("#828282FF");
-            author.color = Colors.getColor("#A7A7A7FF");
+            title.color = Colors.getColor(Colors.GRAY_DARK);
+            author.color = Colors.getColor(Colors.GRAY_LIGHT);
             lockSprite.SetActive(true);
             keySprite.SetActive(false);
             buttonText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("LOCK");
@@ -58,10 +58,10 @@ public class ListEntry : MonoBehaviour
             // Disabling the Button component blocks clicks while leaving the row visible.
             button.enabled = false;
         }
-        else if (isLocked == EntryState.UNLOCKED)
+        else if (state == EntryState.UNLOCKED)
         {
-            title.color = Colors.getColor("#0075B9FF");
-            author.color = Colors.getColor("#46BDDEFF");
+            title.color = Colors.getColor(Colors.BLUE_DARK);
+            author.color = Colors.getColor(Colors.BLUE_LIGHT);
             // The unlocked state restores the author name, since the buy state used this field to
             // show the price.
             author.text = PlayerController.songData.songsList[ID].author;
@@ -71,10 +71,10 @@ public class ListEntry : MonoBehaviour
             button.GetComponent<Image>().sprite = buttonON;
             button.enabled = true;
         }
-        else if (isLocked == EntryState.BUY)
+        else if (state == EntryState.BUY)
         {
-            title.color = Colors.getColor("#0075B9FF");
-            author.color = Colors.getColor("#46BDDEFF");
+            title.color = Colors.getColor(Colors.BLUE_DARK);
+            author.color = Colors.getColor(Colors.BLUE_LIGHT);
             // While the song can be bought, the author field shows its key price instead of the
             // author.
             author.text = " × " + PlayerController.songUnlockPrice[ID];

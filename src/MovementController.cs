@@ -207,7 +207,7 @@ public class MovementController : MonoBehaviour
         idCurrentTilerow = -2;
 
         //Info Tile
-        tileList.Add(Instantiate(rootTile, this.gameObject.transform) as Tile);
+        tileList.Add(Instantiate(rootTile, this.gameObject.transform));
         sizeAndPositionFromTypeNew(tileList[0].quad, TileRow.Type.INFO);
         tileList[0].quad.t.GetComponent<Renderer>().material = transparentMaterial;
         CreateSlicedMesh(tileList[0].quad);
@@ -220,7 +220,7 @@ public class MovementController : MonoBehaviour
         infoText.transform.GetChild(0).GetComponent<Text>().DOFade(1, 0);
 
         //Start Tile
-        tileList.Add(Instantiate(rootTile, this.gameObject.transform) as Tile);
+        tileList.Add(Instantiate(rootTile, this.gameObject.transform));
         sizeAndPositionFromTypeNew(tileList[1].quad, TileRow.Type.START);
         CreateSlicedMesh(tileList[1].quad);
         tileList[1].quad.t.GetComponent<Renderer>().material = startCubeMaterial;
@@ -230,7 +230,7 @@ public class MovementController : MonoBehaviour
         //Ostatní Tile
         for (int i = 2; i < MAX_NUM_OF_GENERATED_TILES; i++)
         {
-            tileList.Add(Instantiate(rootTile, this.gameObject.transform) as Tile);
+            tileList.Add(Instantiate(rootTile, this.gameObject.transform));
             sizeAndPositionFromTypeNew(tileList[i].quad, GameController.Instance.getCurrentSong().tileRows[idCurrentTilerow].type);
             CreateSlicedMesh(tileList[i].quad);
 
@@ -741,7 +741,7 @@ public class MovementController : MonoBehaviour
 
                             if (Input.GetMouseButtonDown(0) && !skipMissTouch)
                             {
-                                Vector2 xy = getRelativePosFrom0ToXY(Input.mousePosition);
+                                getRelativePosFrom0ToXY(Input.mousePosition);
                             }
                         }
 
@@ -810,7 +810,7 @@ public class MovementController : MonoBehaviour
 
                         if (Input.GetMouseButtonDown(0) && !skipMissTouch)
                         {
-                            Vector2 xy = getRelativePosFrom0ToXY(Input.mousePosition);
+                            getRelativePosFrom0ToXY(Input.mousePosition);
                         }
                     }
 
@@ -833,31 +833,31 @@ public class MovementController : MonoBehaviour
     public bool finalKeys = false;
 
     /// <summary>
-    /// Maps a screen point to a column (yz) and band (yx). If the point falls inside most of a tile
+    /// Maps a screen point to a column and band. If the point falls inside most of a tile
     /// row's height, that counts as a miss: play stops and the red cube flashes three times before
     /// StopGame.
     /// </summary>
     Vector2 getRelativePosFrom0ToXY(Vector3 pos)
     {
-        float yz = 0f;
-        float yx = 0f;
-        float xx = pos.x / ((float)Screen.width / (float)ScreenController.cameraWidth);
-        float xz = pos.y / ((float)Screen.height / (float)ScreenController.cameraHeight);
-        float xy = pos.y / ((float)Screen.height / (float)ScreenController.cameraHeight) - (0.0f + (ScreenController.cameraHeight) / 2);
+        float column = 0f;
+        float band = 0f;
+        float cameraX = pos.x / (Screen.width / ScreenController.cameraWidth);
+        float cameraY = pos.y / (Screen.height / ScreenController.cameraHeight);
+        float worldY = pos.y / (Screen.height / ScreenController.cameraHeight) - ScreenController.cameraHeight / 2;
 
         for (int x = 1; x < tileGridSize[0]; x++)
         {
-            if (xx >= (0.0f + x * ScreenController.cameraWidth / 4))
+            if (cameraX >= x * ScreenController.cameraWidth / 4)
             {
-                yz++;
+                column++;
             }
         }
 
         for (int y = 1; y < tileGridSize[1]; y++)
         {
-            if (xz >= (0.0f + y * ScreenController.cameraHeight / 4))
+            if (cameraY >= y * ScreenController.cameraHeight / 4)
             {
-                yx++;
+                band++;
             }
         }
 
@@ -865,12 +865,12 @@ public class MovementController : MonoBehaviour
         {
             // Only the middle of a row counts. The top 10% and the bottom 15% of a row height are
             // left out, so taps near the edges are forgiven.
-            if (xy <= tileList[i].quad.getTopEdgePositionY() - (ScreenController.cameraHeight / 4f) * 0.1f && xy >= tileList[i].quad.getBottomEdgePositionY() + (ScreenController.cameraHeight / 4f) * 0.15f)
+            if (worldY <= tileList[i].quad.getTopEdgePositionY() - (ScreenController.cameraHeight / 4f) * 0.1f && worldY >= tileList[i].quad.getBottomEdgePositionY() + (ScreenController.cameraHeight / 4f) * 0.15f)
             {
                 playing = false;
                 GameController.Instance.stopSong();
                 missTapCube.t.localScale = tileList[i].quad.t.localScale;
-                missTapCube.t.position = new Vector3(recalcXfromLeftBorder(yz), tileList[i].quad.t.position.y, STATIC_Z);
+                missTapCube.t.position = new Vector3(recalcXfromLeftBorder(column), tileList[i].quad.t.position.y, STATIC_Z);
                 Material spriteColor = missTapCube.t.GetComponent<Renderer>().material;
                 spriteColor.color = Color.red;
                 spriteColor.DOFade(0, 0.4f).SetLoops(3).OnComplete(() =>
@@ -880,7 +880,7 @@ public class MovementController : MonoBehaviour
             }
         }
 
-        return new Vector2(yz, yx);
+        return new Vector2(column, band);
     }
 
     IEnumerator moveItemOnTop()
@@ -960,7 +960,7 @@ public class MovementController : MonoBehaviour
                         {
                             for (int i = tmpC; i < tmpC + EMPTY_TILES_BEFORE_KEYS; i++)
                             {
-                                tileList.Add(Instantiate((Object)rootTile, this.gameObject.transform) as Tile);
+                                tileList.Add(Instantiate(rootTile, this.gameObject.transform));
                                 sizeAndPositionFromTypeNew(tileList[i].quad, TileRow.Type.EMPTY);
                                 CreateSlicedMesh(tileList[i].quad);
                             }
@@ -973,7 +973,7 @@ public class MovementController : MonoBehaviour
 
                             for (int i = tmpC; i < tmpC + KEY_TILES_COUNT; i++)
                             {
-                                tileList.Add(Instantiate((Object)rootTile, this.gameObject.transform) as Tile);
+                                tileList.Add(Instantiate(rootTile, this.gameObject.transform));
                                 sizeAndPositionFromTypeNew(tileList[i].quad, TileRow.Type.KEY);
                                 CreateSlicedMesh(tileList[i].quad);
                             }
@@ -983,7 +983,7 @@ public class MovementController : MonoBehaviour
 
                         for (int i = tmpC; i < tmpC + EMPTY_TILES_BEFORE_KEYS; i++)
                         {
-                            tileList.Add(Instantiate((Object)rootTile, this.gameObject.transform) as Tile);
+                            tileList.Add(Instantiate(rootTile, this.gameObject.transform));
                             sizeAndPositionFromTypeNew(tileList[i].quad, TileRow.Type.EMPTY);
                             CreateSlicedMesh(tileList[i].quad);
                         }
@@ -1017,7 +1017,7 @@ public class MovementController : MonoBehaviour
 
                                         for (int i = tmpC; i < tmpC + EMPTY_TILES_BEFORE_KEYS; i++)
                                         {
-                                            tileList.Add(Instantiate((Object)rootTile, this.gameObject.transform) as Tile);
+                                            tileList.Add(Instantiate(rootTile, this.gameObject.transform));
                                             sizeAndPositionFromTypeNew(tileList[i].quad, TileRow.Type.EMPTY);
                                             CreateSlicedMesh(tileList[i].quad);
                                         }
@@ -1033,7 +1033,7 @@ public class MovementController : MonoBehaviour
 
                                         for (int i = tmpC; i < tmpC + EMPTY_TILES_BEFORE_KEYS; i++)
                                         {
-                                            tileList.Add(Instantiate((Object)rootTile, this.gameObject.transform) as Tile);
+                                            tileList.Add(Instantiate(rootTile, this.gameObject.transform));
                                             sizeAndPositionFromTypeNew(tileList[i].quad, TileRow.Type.EMPTY);
                                             CreateSlicedMesh(tileList[i].quad);
                                         }
@@ -1072,7 +1072,7 @@ public class MovementController : MonoBehaviour
 
                                     for (int i = tmpC; i < tmpC + EMPTY_TILES_BEFORE_KEYS; i++)
                                     {
-                                        tileList.Add(Instantiate((Object)rootTile, this.gameObject.transform) as Tile);
+                                        tileList.Add(Instantiate(rootTile, this.gameObject.transform));
                                         sizeAndPositionFromTypeNew(tileList[i].quad, TileRow.Type.EMPTY);
                                         CreateSlicedMesh(tileList[i].quad);
                                     }
@@ -1085,7 +1085,7 @@ public class MovementController : MonoBehaviour
 
                                     for (int i = tmpC; i < tmpC + KEY_TILES_COUNT_FINAL; i++)
                                     {
-                                        tileList.Add(Instantiate((Object)rootTile, this.gameObject.transform) as Tile);
+                                        tileList.Add(Instantiate(rootTile, this.gameObject.transform));
                                         sizeAndPositionFromTypeNew(tileList[i].quad, TileRow.Type.KEY);
                                         CreateSlicedMesh(tileList[i].quad);
                                     }

@@ -371,11 +371,10 @@ public class Note
         switch (this.duration)
         {
             case Duration.FULL: noteDuration = FullNoteDuration; break;
-            // Dividing by 1 has no effect; HALF of 2.0 is 1.0.
-            case Duration.HALF: noteDuration = FullNoteDuration / 1 / 2; break;
-            case Duration.QUARTER: noteDuration = FullNoteDuration / 1 / 4; break;
-            case Duration.EIGHT: noteDuration = FullNoteDuration / 1 / 8; break;
-            case Duration.SIXTEENTH: noteDuration = FullNoteDuration / 1 / 16; break;
+            case Duration.HALF: noteDuration = FullNoteDuration / 2; break;
+            case Duration.QUARTER: noteDuration = FullNoteDuration / 4; break;
+            case Duration.EIGHT: noteDuration = FullNoteDuration / 8; break;
+            case Duration.SIXTEENTH: noteDuration = FullNoteDuration / 16; break;
             default: noteDuration = FullNoteDuration; break;
         }
         // longerVariant models a dotted note, e.g. a 0.5 quarter becomes 0.75.

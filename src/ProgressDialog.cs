@@ -77,7 +77,7 @@ public class ProgressDialog : MonoBehaviour
         textKeysForLevelUp.text = "x " + PlayerController.keysForLevelUp;
 
         // Levels below 15 index xpLevels by level-1, so level must be at least 1.
-        if (PlayerController.Data.level < 15)
+        if (PlayerController.Data.level < PlayerController.MAX_LEVEL)
         {
             textXpProgress.text = PlayerController.Data.xp + "/" + PlayerController.xpLevels[PlayerController.Data.level - 1];
             // A negative next song ID means nothing left to unlock, so the holder is hidden.

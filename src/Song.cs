@@ -129,11 +129,11 @@ public class Song
     }
 
     /// <summary>
-    /// Gets the song speed for the current score
+    /// Gets the speed that one more point adds at the current score
     /// </summary>
     /// <param name="score"></param>
     /// <returns></returns>
-    public float getRealSpeed2(int score)
+    public float getSpeedIncrement(int score)
     {
         // Returns the per-point slope of the current band, or 0 when that band does not speed up.
         if (score <= 0)

@@ -54,18 +54,18 @@ public class RuleTests
     public void SpeedBandsAndPitchFollowTheScore()
     {
         Song song = Banded();
-        Assert.Equal(2, song.getRealSpeed2(0));
-        Assert.Equal(0.02f, song.getRealSpeed2(50), 5);
-        Assert.Equal(0, song.getRealSpeed2(150));
-        Assert.Equal(1f / 300, song.getRealSpeed2(250), 5);
-        Assert.Equal(2f / 600, song.getRealSpeed2(550), 5);
-        Assert.Equal(2f / 600, song.getRealSpeed2(5000), 5);
+        Assert.Equal(2, song.getSpeedIncrement(0));
+        Assert.Equal(0.02f, song.getSpeedIncrement(50), 5);
+        Assert.Equal(0, song.getSpeedIncrement(150));
+        Assert.Equal(1f / 300, song.getSpeedIncrement(250), 5);
+        Assert.Equal(2f / 600, song.getSpeedIncrement(550), 5);
+        Assert.Equal(2f / 600, song.getSpeedIncrement(5000), 5);
         Assert.Equal(3, song.getRealSpeed(50), 5);
         Assert.Equal(4.5f, song.getRealSpeed(250), 5);
         Assert.Equal(11, song.getRealSpeed(700), 5);
         song.SpeedC = 6;
         Assert.Equal(6, song.getRealSpeed(700));
-        Assert.Equal(0, song.getRealSpeed2(700));
+        Assert.Equal(0, song.getSpeedIncrement(700));
         Assert.Equal(2, song.getSongPitchFromSpeed(4), 5);
         Assert.Equal(1, song.getSongPitchFromSpeed(1.5f));
     }
