@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on: notes, speeds, ratings and rewards, levels, song rows, the songs.
+/// The rules that play rests on: notes, speeds, ratings and rewards, levels, song rows, the songs.
 /// </summary>
 public class RuleTests
 {

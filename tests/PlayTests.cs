@@ -6,9 +6,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of the game, run from the example host as a player would.
+/// One test for each thing the game does, run from the example host as a player would.
 /// </summary>
-public class JobTests
+public class PlayTests
 {
     static string TextAt(string path) => Host.Find(path).GetComponent<Text>().text;
     static AudioSource GameAudio => GameController.Instance.GetComponent<AudioSource>();
