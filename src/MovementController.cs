@@ -871,9 +871,9 @@ public class MovementController : MonoBehaviour
                 GameController.Instance.stopSong();
                 missTapCube.t.localScale = tileList[i].quad.t.localScale;
                 missTapCube.t.position = new Vector3(recalcXfromLeftBorder(column), tileList[i].quad.t.position.y, STATIC_Z);
-                Material spriteColor = missTapCube.t.GetComponent<Renderer>().material;
-                spriteColor.color = Color.red;
-                spriteColor.DOFade(0, 0.4f).SetLoops(3).OnComplete(() =>
+                Material missTapMaterial = missTapCube.t.GetComponent<Renderer>().material;
+                missTapMaterial.color = Color.red;
+                missTapMaterial.DOFade(0, 0.4f).SetLoops(3).OnComplete(() =>
                 {
                     StopGame();
                 });
